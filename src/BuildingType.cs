@@ -1,0 +1,5 @@
+public enum BuildingType {
+  House,
+  Market,
+  Bank,
+}

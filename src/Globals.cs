@@ -1,0 +1,48 @@
+public enum GameState
+{
+  Menu,
+  World,
+  Settlement
+}
+public enum WifeAvatar
+{
+  Peasant,
+  Gypsy,
+  Monk,
+}
+public enum WifeRequirementType
+{
+  HasMoney,
+  Longlived,
+  Reputated,
+}
+public enum MerchantBadPerk
+{
+  BadMerchant,
+  Shortlived,
+  Ludo,
+  Crooked,
+  Ugly,
+}
+public enum MerchantGoodPerk
+{
+  GoodMerchant,
+  InventoryManager,
+  Longlived,
+  Charismatic,
+}
+public enum ProductType
+{
+  Wheat,
+  Bread,
+  Iron,
+  Weapons,
+  Baggage,
+  Wife,
+  Child,
+}
+
+public static class GlobalThreader
+{
+  public static Threader Threader;
+}
