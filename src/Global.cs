@@ -9,7 +9,8 @@ public enum GameState
     World,
     TavernUI,
     TradeUI,
-    InventoryUI
+    InventoryUI,
+    Settlement
 }
 public static class Global
 {

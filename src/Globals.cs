@@ -1,20 +1,8 @@
-public enum GameState
-{
-  Menu,
-  World,
-  Settlement
-}
 public enum WifeAvatar
 {
   Peasant,
   Gypsy,
   Monk,
-}
-public enum WifeRequirementType
-{
-  HasMoney,
-  Longlived,
-  Reputated,
 }
 public enum MerchantBadPerk
 {

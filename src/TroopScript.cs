@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum Factions { 
-  Humans,
-  Elves,
-  Dwarfs,
-  Orcs
-}
-
 public enum SettlementLayout
 {
   Square,
