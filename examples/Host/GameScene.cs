@@ -99,7 +99,7 @@ public class GameScene
         GameObject tradeObjects = Make("TradeObjects", camera.transform, 0, 0, 10);
         tradeObjects.transform.localScale = Vector3.one * 0.02f;
         GameObject quarterObjects = Make("QuarterObjects", camera.transform, 0, -1, 8);
-        GameObject tradeUI = UI("TradeUI", null), settlementUI = UI("SettlementUI", null), quarterUI = UI("QuarterUI", null);
+        GameObject tradeUI = UI("TradeWindow", null), settlementUI = UI("SettlementWindow", null), quarterUI = UI("QuarterWindow", null);
         GameObject itemView = UI("ItemView", null), buildingView = UI("BuildingView", null), wifeView = UI("WifeView", null);
         var tradeScript = Add<TradeUI>(Make("TradeUI"), "tradeObjectUI", tradeObjects, "tradeUI", tradeUI, "worldUI", worldUI,
             "settlementViewUI", settlementView, "settlementUI", settlementUI, "quarterObjectUI", quarterObjects, "quarterUI", quarterUI,
