@@ -81,11 +81,11 @@ public class Tradeble : MonoBehaviour
 
                 if (IsPlayer)
                 {
-                    BuyEconomy.SellRates.Find(x => x.Type == Ware.Type).UpdatePrice(true);
+                    BuyEconomy.SellRates.Find(x => x.Type == Ware.Type)?.UpdatePrice(true);
                 }
                 else
                 {
-                    SellEconomy.SellRates.Find(x => x.Type == Ware.Type).UpdatePrice(false);
+                    SellEconomy.SellRates.Find(x => x.Type == Ware.Type)?.UpdatePrice(false);
                 }
 
                 UnityEngine.Debug.Log("Удачная сделка!");

@@ -77,6 +77,11 @@ public class RuleTests
         Assert.Equal(1, buyer.Products[0].CurrentCapacity);
         Assert.Equal(0.9f, buyer.SellRates[0].CurrentPrice, 3);
 
+        // A ware that neither side rates, as the player's baggage, goes at the bare price with no rate to move
+        (ware, seller, buyer) = Trade(null, null, 100, new Ware[1], true);
+        ware.TryTrade();
+        Assert.Equal((1, 99), (seller.CurrentMoney, buyer.CurrentMoney));
+
         // No room, then no money: nothing moves
         (ware, seller, buyer) = Trade(Rate(10, 1, 0.1f, 2), Rate(1, 1, 0.1f, 2), 100, new[] { Ware.GetWare(ProductType.Baggage, 1) }, false);
         ware.TryTrade();
