@@ -147,7 +147,7 @@ public class GameUI : MonoBehaviour
             // Raycast from mouse
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, 1500f, layerMask))
             {
-                Vector3 pos = hit.collider.gameObject.transform.position - Global.WorldPivot / Global.CubeSize;
+                Vector3 pos = (hit.collider.gameObject.transform.position - Global.WorldPivot) / Global.CubeSize;
                 Vector2Int rGrid = new Vector2Int(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.z));
 
                 int settlementID = Global.AddObjectGrid[rGrid.x, rGrid.y].SettlementID;
@@ -165,8 +165,9 @@ public class GameUI : MonoBehaviour
                 }
                 
 
-                if (lastSettlement == null)
+                if (lastSettlement != st)
                 {
+                    HighlightSettlement(lastSettlement, false);
                     lastSettlement = st;
 
                     HighlightSettlement(st, true);
@@ -210,6 +211,7 @@ public class GameUI : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.Space))
             {
                 Global.PlayerDrawer.StopMoving();
+                lastPos = Vector2Int.zero;
             }
 
         }

@@ -66,11 +66,9 @@ public class Threader : MonoBehaviour
                 generationOver = true;
             }
         }
-        else
-        {
-            loadingBar.localScale = new Vector3(barCurrentAmount / Mathf.Clamp(barMaximumAmount, 1, 999999), 1, 1);
-            loadingLabel.text = loadingLabelText;
-        }
+
+        loadingBar.localScale = new Vector3(barCurrentAmount / Mathf.Clamp(barMaximumAmount, 1, 999999), 1, 1);
+        loadingLabel.text = loadingLabelText;
 
         if(generationOver && menuManager.CanDraw)
         {
@@ -89,7 +87,10 @@ public class Threader : MonoBehaviour
             StartThread();
 
         if(Input.GetKeyDown(KeyCode.R))
+        {
             generationThread?.Abort();
+            generationThread = null;
+        }
     }
 
 }

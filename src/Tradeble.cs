@@ -40,7 +40,7 @@ public class Tradeble : MonoBehaviour
     {
         int finalPrice = GetFinalPrice();
 
-        if (BuyEconomy.CurrentMoney >= finalPrice)
+        if (BuyEconomy.CurrentMoney >= finalPrice && Ware.CurrentCapacity > 0)
         {
             Ware buyerWare = BuyEconomy.FindWareByTypeCapacity(Ware.Type);
             bool hasEmptyInProducts = BuyEconomy.HasEmptyInProducts();

@@ -29,6 +29,8 @@ public class Ware
                 return "Пшеница";
             case ProductType.Baggage:
                 return "Багаж";
+            case ProductType.Wife:
+                return "Жена";
         }
         return "Пшеница";
     }
@@ -40,6 +42,7 @@ public class Ware
             case ProductType.Wheat:
                 return "Сырье";
             case ProductType.Baggage:
+            case ProductType.Wife:
                 return "Не для продажи";
         }
         return "Сырье";

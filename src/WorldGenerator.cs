@@ -191,7 +191,8 @@ public class WorldGenerator : MonoBehaviour
     private void PlaceSettlements(Vector2 amountRange, Vector2Int settlementSizeRange, TileType type, GameObject settlementPrefab, Vector2Int settlementDistrictRange)
     {
         //Goes through amount
-        for (int i = 0; i < rnd.Next((int)amountRange.x, (int)amountRange.y); i++)
+        int amount = rnd.Next((int)amountRange.x, (int)amountRange.y);
+        for (int i = 0; i < amount; i++)
         {
             Vector2Int position;
             bool isPosition = false;

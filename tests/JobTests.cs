@@ -51,20 +51,39 @@ public class JobTests
         List<Settlement> oldSettlements = Global.Settlements.ToList();
 
         scene.Command("key E");
+        Thread thread = Generation();
+        var labels = new HashSet<string>();
+        var bars = new HashSet<float>();
+        while (thread.IsAlive)
+        {
+            scene.Command("frames 1");
+            labels.Add(Text("LoadingLabel"));
+            bars.Add(Find("LoadingBar").transform.localScale.x);
+        }
         Until(scene, () => Global.WorldInstanceGrid[0, 0] != null && Global.GameState == GameState.World);
 
+        // The loading bar and label follow the generation while it runs
+        Assert.Contains(bars, b => b < 1);
+        Assert.Contains(labels, l => l.StartsWith("Генерация"));
         Assert.DoesNotContain(oldTile, GameObject.All);
         Assert.Empty(oldSettlements.Intersect(Global.Settlements));
         Assert.Contains(Global.Settlements, s => s.Position == Player.Position);
 
         scene.Command("key E");
+        thread = Generation();
         scene.Command("key R");
-        var thread = (Thread)typeof(Threader).GetField("generationThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalThreader.Threader);
         Assert.True(thread.Join(5000));
         Assert.NotEqual((ThreadState)0, thread.ThreadState & (ThreadState.AbortRequested | ThreadState.Aborted));
         scene.Command("frames 50");
         Assert.Null(Global.WorldInstanceGrid[0, 0]);
+
+        // After R, E starts a new world
+        scene.Command("key E");
+        Until(scene, () => Global.WorldInstanceGrid[0, 0] != null && Global.GameState == GameState.World);
     }
+
+    private static Thread Generation() =>
+        (Thread)typeof(Threader).GetField("generationThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalThreader.Threader);
 
     [Fact]
     public void WorldHasItsTilesForestSettlementsRoadsAndWeights()
@@ -141,6 +160,13 @@ public class JobTests
         Assert.Equal("Затраты в пути: " + Global.MoneyText(steps), Text("RouteExpenses"));
         Assert.Equal("", Text("RouteError"));
 
+        // Straight onto another settlement: the first one goes back to white
+        Settlement next = Global.Settlements.First(s => s != st && House(s) != null);
+        Hover(scene, House(next));
+        Assert.Equal(Color.white, house.GetComponent<Renderer>().material.color);
+        Assert.Equal(Color.red, House(next).GetComponent<Renderer>().material.color);
+        Assert.Equal(next.Name, Text("SettlementName"));
+
         scene.Command("mouse 960 1020");
         scene.Command("frames 1");
         Assert.Equal(Color.white, house.GetComponent<Renderer>().material.color);
@@ -157,6 +183,17 @@ public class JobTests
         Player.PlayerEconomy.ChangeMoney(steps - 1 - Player.PlayerEconomy.CurrentMoney);
         Hover(scene, house);
         Assert.Equal("Не хватит денег на затраты в пути!", Text("RouteError"));
+
+        // In a world of bigger cubes the mouse still finds the settlement under it
+        scene.Command("mouse 960 1020");
+        typeof(WorldGenerator).GetField("cubeSize", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find("WorldGenerator").GetComponent<WorldGenerator>(), 2f);
+        Global.CubeSize = 2;
+        scene.Command("key E");
+        Until(scene, () => Global.WorldInstanceGrid[0, 0] != null && Global.GameState == GameState.World);
+        st = Global.Settlements.First(s => House(s) != null);
+        Hover(scene, House(st));
+        Assert.True(Shown("SettlementView"));
+        Assert.Equal(st.Name, Text("SettlementName"));
     }
 
     [Fact]
@@ -171,19 +208,19 @@ public class JobTests
         Settlement st = Other();
         List<Vector2Int> path = new Pathfinder(Global.PathfinderGrid).FindPath(Player.Position, st.Position);
         Click(scene, House(st));
-        scene.Command("frames 3");
+        Until(scene, () => Player.TurnsLeft == 198);
         scene.Command("key Space");
         Until(scene, () => !Global.PlayerDrawer.IsMoving());
-        int steps = 200 - Player.TurnsLeft;
-        Assert.InRange(steps, 1, 2);
-        Assert.Equal(path[steps], Player.Position);
+        Assert.Equal(path[2], Player.Position);
         Assert.Equal(GameState.World, Global.GameState);
 
+        // The rest of the way is found again from where the player stopped
+        int rest = new Pathfinder(Global.PathfinderGrid).FindPath(Player.Position, st.Position).Count - 1;
         Click(scene, House(st));
         Until(scene, () => Global.GameState == GameState.Settlement);
         Assert.Equal(st.Position, Player.Position);
-        Assert.Equal(200 - (path.Count - 1), Player.TurnsLeft);
-        Assert.Equal(20000 - (path.Count - 1), Player.PlayerEconomy.CurrentMoney);
+        Assert.Equal(198 - rest, Player.TurnsLeft);
+        Assert.Equal(20000 - 2 - rest, Player.PlayerEconomy.CurrentMoney);
     }
 
     [Fact]

@@ -70,6 +70,9 @@ public class RuleTests
         Assert.Null(seller.Products[0]);
         Assert.Equal((10, 90), (seller.CurrentMoney, buyer.CurrentMoney));
         Assert.Equal(11, seller.SellRates[0].CurrentPrice, 3);
+        // The removed stack sells no more
+        ware.TryTrade();
+        Assert.Equal((4, 10, 90), (stack.CurrentCapacity, seller.CurrentMoney, buyer.CurrentMoney));
 
         // Into an empty slot: the player sells, the buyer's price goes down
         (ware, seller, buyer) = Trade(Rate(10, 1, 0.1f, 2), Rate(1, 1, 0.1f, 2), 100, new Ware[1], true);
