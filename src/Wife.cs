@@ -22,8 +22,8 @@ public class Wife
     {
         Name = GenerateWifeName();
 
-        System.Array valuesMerchantType = System.Enum.GetValues(typeof(WifeAvatar));
-        WifeAvatar = (WifeAvatar)valuesMerchantType.GetValue(Global.RND.Next(valuesMerchantType.Length));
+        System.Array valuesWifeAvatar = System.Enum.GetValues(typeof(WifeAvatar));
+        WifeAvatar = (WifeAvatar)valuesWifeAvatar.GetValue(Global.RND.Next(valuesWifeAvatar.Length));
 
         // Generate wife's level
         WifeLevel = Global.RND.Next(1, 4);

@@ -30,8 +30,8 @@ public class WifeRequirement
 
     public static WifeRequirement GenerateRequirement(int wifeLevel, List<WifeRequirement> existedRequirements)
     {
-        System.Array valuesMerchantType = System.Enum.GetValues(typeof(WifeRequirementType));
-        var type = (WifeRequirementType)valuesMerchantType.GetValue(Global.RND.Next(valuesMerchantType.Length));
+        System.Array valuesRequirementType = System.Enum.GetValues(typeof(WifeRequirementType));
+        var type = (WifeRequirementType)valuesRequirementType.GetValue(Global.RND.Next(valuesRequirementType.Length));
 
         // if can be crested
         if (existedRequirements.Find(x => x.Type == type) == null)
