@@ -133,7 +133,7 @@ public class WorldGenerator : MonoBehaviour
             {
                 //Mixed layers
                 float mediumLevel;
-                float mixedLayers = ApplyLayers(generationLayers, (float)x / (float)worldSize.x, (float)y / (float)worldSize.y, out mediumLevel);
+                float mixedLayers = ApplyLayers(generationLayers, (float)x / worldSize.x, (float)y / worldSize.y, out mediumLevel);
 
                 bool isWater;
                 TileType tile;
@@ -452,7 +452,7 @@ public class WorldGenerator : MonoBehaviour
             {
                 //Mixed layers
                 float mediumLevel;
-                float mixedLayers = ApplyLayers(forestGenerationLayers, (float)x / (float)worldSize.x, (float)y / (float)worldSize.y, out mediumLevel);
+                float mixedLayers = ApplyLayers(forestGenerationLayers, (float)x / worldSize.x, (float)y / worldSize.y, out mediumLevel);
 
                 if (Global.WorldObjectGrid[x, y].Type != TileType.Water && Global.WorldObjectGrid[x, y].Type != TileType.Mountain && Global.WorldObjectGrid[x, y].Type != TileType.MountainPeak)
                 {
