@@ -160,8 +160,7 @@ public class GameUI : MonoBehaviour
                 {                    
                     lastPos = rGrid;
                     pathfinder = new Pathfinder(Global.PathfinderGrid);
-                    var path = pathfinder.FindPath(Player.Position, rGrid);
-                    lastPath = path;                    
+                    lastPath = pathfinder.FindPath(Player.Position, rGrid);
                 }
                 
 
